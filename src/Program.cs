@@ -50,8 +50,7 @@ namespace Mindig_gep_nyer_valtozat
                         // throw.
                         do { Console.Write(nev + " lépese: "); menu=Console.ReadLine(); if (menu != "1" && menu != "2") Console.WriteLine("Helytelen lépés! (1/2)"); } while (menu != "1" && menu != "2");
 
-                        int num2=int.Parse(menu);
-                        num -= num2;
+                        num -= int.Parse(menu);
                     }
                     Console.WriteLine("\n" + num + " karika maradt.");
                     rajzol(num);
